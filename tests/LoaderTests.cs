@@ -8,8 +8,10 @@ namespace Tests
     {
         // GetEntryAssembly() is null inside the test runner, so the example runs as its own
         // process from a folder of its own, with the patch folder beside it.
-        static string MakeApp(string root)
+        static string MakeApp(out string data)
         {
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            data = Directory.CreateDirectory(Path.Combine(root, "data")).FullName;
             var app = Directory.CreateDirectory(Path.Combine(root, "app")).FullName;
             foreach (var file in new[] { "SgbPatchOverlay.Example.exe", "SgbPatchOverlay.dll" })
             {
@@ -35,21 +37,15 @@ namespace Tests
             }
         }
 
-        static string NewRoot()
-        {
-            return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
-        }
-
         [Fact]
         public void ApplyCopiesThePatchIntoTheDataFolder()
         {
-            var root = NewRoot();
-            var app = MakeApp(root);
+            string data;
+            var app = MakeApp(out data);
             Directory.CreateDirectory(Path.Combine(app, "patch", "sub"));
             File.WriteAllText(Path.Combine(app, "patch", "a.txt"), "a");
             File.WriteAllText(Path.Combine(app, "patch", "sub", "b.txt"), "b");
             File.WriteAllText(Path.Combine(app, "patch", "c.txt"), "new");
-            var data = Directory.CreateDirectory(Path.Combine(root, "data")).FullName;
             File.WriteAllText(Path.Combine(data, "c.txt"), "old");
             File.WriteAllText(Path.Combine(data, "kept.txt"), "kept");
 
@@ -65,9 +61,8 @@ namespace Tests
         [Fact]
         public void NoArgumentOrNoPatchFolderWritesNothing()
         {
-            var root = NewRoot();
-            var app = MakeApp(root);
-            var data = Directory.CreateDirectory(Path.Combine(root, "data")).FullName;
+            string data;
+            var app = MakeApp(out data);
 
             Assert.Equal("", RunExample(app, "\"" + data + "\""));
             Assert.Empty(Directory.GetFileSystemEntries(data));
@@ -83,15 +78,14 @@ namespace Tests
         [Fact]
         public void APatchPathOutsideTheDataFolderThrowsBeforeWriting()
         {
-            var root = NewRoot();
-            var app = MakeApp(root);
+            string data;
+            var app = MakeApp(out data);
             Directory.CreateDirectory(Path.Combine(app, "patch"));
             File.WriteAllText(Path.Combine(app, "patch", "..\\outside.txt"), "x");
-            var data = Directory.CreateDirectory(Path.Combine(root, "data")).FullName;
 
             Assert.Contains("InvalidDataException", RunExample(app, "\"" + data + "\"", true));
             Assert.Empty(Directory.GetFileSystemEntries(data));
-            Assert.False(File.Exists(Path.Combine(root, "outside.txt")));
+            Assert.False(File.Exists(Path.Combine(data, "..", "outside.txt")));
         }
     }
 }
