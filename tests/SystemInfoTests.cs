@@ -100,6 +100,25 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void ButtonsPressedWhileTheQueriesRunStillFinishTheCheck()
+        {
+            using (var dialog = new SystemInfo(SystemInfo.Mode.INITIAL_CHECK))
+            {
+                var running = false;
+                dialog.Shown += (sender, e) =>
+                {
+                    running = dialog.summary == null;
+                    Get<Button>(dialog, "button1").PerformClick();
+                    Get<Button>(dialog, "button_cancel").PerformClick();
+                };
+                Assert.Equal(DialogResult.Cancel, dialog.ShowDialog());
+                Assert.True(running);
+                Assert.EndsWith(" ... Not enough or Unknown", dialog.getSummary().gpu);
+                Assert.False(dialog.kmyInited);
+            }
+        }
+
         static SystemInfo.SpecSummary Rate(string os = "Microsoft Windows 10 Pro", string cpu = "Intel(R) Core(TM) i7-4770 CPU @ 3.40GHz",
             string ram = "16777216", string gpu = "AMD Radeon HD 7850", string openGL = "4.5.0")
         {

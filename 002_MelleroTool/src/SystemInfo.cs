@@ -137,8 +137,8 @@ namespace Mellero.Tool
             }
 
             // openGL is filled only by button1_Click, so this must run after it, which is the
-            // order doCheck keeps.
-            var glver = summary.openGL.Split('.');
+            // order doCheck keeps. It stays null when the dialog closed first, read as unknown.
+            var glver = (summary.openGL ?? "").Split('.');
             int glverMaj = 99;
             if(glver.Length > 0)
             {
@@ -334,7 +334,8 @@ namespace Mellero.Tool
         private unsafe void button1_Click(object sender, EventArgs e)
         {
             // Once a dialog result is set, the form is closing and the OpenGL query is skipped.
-            if (this.DialogResult != DialogResult.None)
+            // Until the queries have made the summary, doCheck runs this itself when they finish.
+            if (this.DialogResult != DialogResult.None || this.summary == null)
             {
                 return;
             }
