@@ -136,6 +136,7 @@ namespace Tests
         {
             var excellent = Rate();
             Assert.Equal("Microsoft Windows 10 Pro ... Excellent", excellent.os);
+            Assert.Equal("Microsoft Windows 11 Pro ... Excellent", Rate(os: "Microsoft Windows 11 Pro").os);
             Assert.False(excellent.notEnough);
             var old = Rate(os: "Microsoft Windows Vista Business");
             Assert.Equal("Microsoft Windows Vista Business ... Not enough", old.os);

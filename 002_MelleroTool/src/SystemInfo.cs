@@ -124,6 +124,7 @@ namespace Mellero.Tool
                 summary.os.IndexOf("Windows 7") >= 0 // Windows7
                 || summary.os.IndexOf("Windows 8") >= 0 // Windows8
                 || summary.os.IndexOf("Windows 10") >= 0 // Windows10
+                || summary.os.IndexOf("Windows 11") >= 0 // Windows11
                 )
             {
                 // Ratings are appended to the fields in place, and ram is replaced by "N MB", so
