@@ -329,7 +329,10 @@ namespace Mellero.Tool
 
         private void button_copyClipbord_Click(object sender, EventArgs e)
         {
-            Clipboard.SetText(this.textBox_systemInfo.Text);
+            if (this.textBox_systemInfo.Text.Length > 0)
+            {
+                Clipboard.SetText(this.textBox_systemInfo.Text);
+            }
         }
 
         private unsafe void button1_Click(object sender, EventArgs e)
