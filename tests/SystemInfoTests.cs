@@ -46,7 +46,7 @@ namespace Tests
                 Assert.Contains("\nPelsWidth : ", text);
                 Assert.Contains("\nOpenGL Version : ", text);
                 Assert.True(dialog.kmyInited);
-                Assert.False(Get<Button>(dialog, "button1").Enabled);
+                Assert.False(Get<Button>(dialog, "button_checkOpenGL").Enabled);
             }
         }
 
@@ -57,8 +57,8 @@ namespace Tests
             using (var dialog = Shown(SystemInfo.Mode.INITIAL_CHECK))
             {
                 Assert.True(Get<Button>(dialog, "button_cancel").Visible);
-                Assert.True(Get<RichTextBox>(dialog, "richTextBox1").Visible);
-                Assert.True(Get<Button>(dialog, "button1").Visible);
+                Assert.True(Get<RichTextBox>(dialog, "richTextBox_version").Visible);
+                Assert.True(Get<Button>(dialog, "button_checkOpenGL").Visible);
                 initialBox = Get<TextBox>(dialog, "textBox_systemInfo").Bounds;
             }
             foreach (var mode in new[] { SystemInfo.Mode.STANDALONE, SystemInfo.Mode.FROM_UTILITY })
@@ -67,12 +67,12 @@ namespace Tests
                 {
                     var box = Get<TextBox>(dialog, "textBox_systemInfo").Bounds;
                     Assert.False(Get<Button>(dialog, "button_cancel").Visible);
-                    Assert.False(Get<RichTextBox>(dialog, "richTextBox1").Visible);
+                    Assert.False(Get<RichTextBox>(dialog, "richTextBox_version").Visible);
                     Assert.Equal(Get<Button>(dialog, "button_cancel").Location, Get<Button>(dialog, "button_ok").Location);
-                    Assert.Equal(Get<RichTextBox>(dialog, "richTextBox1").Top, box.Top);
+                    Assert.Equal(Get<RichTextBox>(dialog, "richTextBox_version").Top, box.Top);
                     Assert.True(box.Top < initialBox.Top);
                     Assert.Equal(initialBox.Bottom, box.Bottom);
-                    Assert.Equal(mode == SystemInfo.Mode.STANDALONE, Get<Button>(dialog, "button1").Visible);
+                    Assert.Equal(mode == SystemInfo.Mode.STANDALONE, Get<Button>(dialog, "button_checkOpenGL").Visible);
                 }
             }
         }
@@ -109,7 +109,7 @@ namespace Tests
                 dialog.Shown += (sender, e) =>
                 {
                     running = dialog.summary == null;
-                    Get<Button>(dialog, "button1").PerformClick();
+                    Get<Button>(dialog, "button_checkOpenGL").PerformClick();
                     Get<Button>(dialog, "button_cancel").PerformClick();
                 };
                 Assert.Equal(DialogResult.Cancel, dialog.ShowDialog());

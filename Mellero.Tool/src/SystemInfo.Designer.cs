@@ -22,8 +22,8 @@ namespace Mellero.Tool
             this.button_copyClipbord = new System.Windows.Forms.Button();
             this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
             this.button_cancel = new System.Windows.Forms.Button();
-            this.button1 = new System.Windows.Forms.Button();
-            this.richTextBox1 = new System.Windows.Forms.RichTextBox();
+            this.button_checkOpenGL = new System.Windows.Forms.Button();
+            this.richTextBox_version = new System.Windows.Forms.RichTextBox();
             this.SuspendLayout();
             // 
             // textBox_systemInfo
@@ -58,29 +58,29 @@ namespace Mellero.Tool
             this.button_cancel.UseVisualStyleBackColor = true;
             this.button_cancel.Click += new System.EventHandler(this.button_cancel_Click);
             // 
-            // button1
+            // button_checkOpenGL
             // 
-            resources.ApplyResources(this.button1, "button1");
-            this.button1.Name = "button1";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            resources.ApplyResources(this.button_checkOpenGL, "button_checkOpenGL");
+            this.button_checkOpenGL.Name = "button_checkOpenGL";
+            this.button_checkOpenGL.UseVisualStyleBackColor = true;
+            this.button_checkOpenGL.Click += new System.EventHandler(this.button_checkOpenGL_Click);
             // 
-            // richTextBox1
+            // richTextBox_version
             // 
-            this.richTextBox1.BorderStyle = System.Windows.Forms.BorderStyle.None;
-            resources.ApplyResources(this.richTextBox1, "richTextBox1");
-            this.richTextBox1.Name = "richTextBox1";
-            this.richTextBox1.ReadOnly = true;
-            this.richTextBox1.LinkClicked += new System.Windows.Forms.LinkClickedEventHandler(this.richTextBox1_LinkClicked);
+            this.richTextBox_version.BorderStyle = System.Windows.Forms.BorderStyle.None;
+            resources.ApplyResources(this.richTextBox_version, "richTextBox_version");
+            this.richTextBox_version.Name = "richTextBox_version";
+            this.richTextBox_version.ReadOnly = true;
+            this.richTextBox_version.LinkClicked += new System.Windows.Forms.LinkClickedEventHandler(this.richTextBox_version_LinkClicked);
             // 
             // SystemInfo
             // 
             resources.ApplyResources(this, "$this");
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ControlBox = false;
-            this.Controls.Add(this.richTextBox1);
+            this.Controls.Add(this.richTextBox_version);
             this.Controls.Add(this.button_cancel);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.button_checkOpenGL);
             this.Controls.Add(this.button_copyClipbord);
             this.Controls.Add(this.button_ok);
             this.Controls.Add(this.textBox_systemInfo);
@@ -94,8 +94,8 @@ namespace Mellero.Tool
         private System.Windows.Forms.Button button_ok;
         private System.Windows.Forms.Button button_copyClipbord;
         private System.Windows.Forms.ToolTip toolTip1;
-        private System.Windows.Forms.Button button1;
+        private System.Windows.Forms.Button button_checkOpenGL;
         private System.Windows.Forms.Button button_cancel;
-        private System.Windows.Forms.RichTextBox richTextBox1;
+        private System.Windows.Forms.RichTextBox richTextBox_version;
     }
 }

@@ -10,7 +10,7 @@ namespace Mellero.Tool
     public partial class SystemInfo : Form
     {
         /// <summary>
-        /// Only INITIAL_CHECK shows Cancel and the version area. FROM_UTILITY also hides button1.
+        /// Only INITIAL_CHECK shows Cancel and the version area. FROM_UTILITY also hides button_checkOpenGL.
         /// </summary>
         public enum Mode
         {
@@ -53,19 +53,19 @@ namespace Mellero.Tool
                 this.button_ok.Location = this.button_cancel.Location;
 
                 // バージョン確認ボタン付近を非表示に
-                this.richTextBox1.Visible = false;
+                this.richTextBox_version.Visible = false;
                 // The text box moves up to the hidden box's top and grows so its bottom edge stays
                 // put. For example, Top 120, Height 300 and a hidden box at Top 40 give Top 40 and
                 // Height 380, with the bottom still at 420.
-                var newHeight = this.textBox_systemInfo.Height + this.textBox_systemInfo.Top - this.richTextBox1.Top;
-                this.textBox_systemInfo.Top = this.richTextBox1.Top;
+                var newHeight = this.textBox_systemInfo.Height + this.textBox_systemInfo.Top - this.richTextBox_version.Top;
+                this.textBox_systemInfo.Top = this.richTextBox_version.Top;
                 this.textBox_systemInfo.Height = newHeight;
                 this.StartPosition = FormStartPosition.CenterParent;
             }
 
             if (mode == Mode.FROM_UTILITY)
             {
-                this.button1.Visible = false;
+                this.button_checkOpenGL.Visible = false;
             }
 
         }
@@ -84,7 +84,7 @@ namespace Mellero.Tool
                 }
 
                 // kmyEditorの初期化
-                this.button1_Click(null, null);
+                this.button_checkOpenGL_Click(null, null);
 
                 // サマリ
                 this.textBox_systemInfo.Text = CreateSummary(this.summary) + "\n" +  this.textBox_systemInfo.Text;
@@ -137,7 +137,7 @@ namespace Mellero.Tool
                 summary.notEnough = true;
             }
 
-            // openGL is filled only by button1_Click, so this must run after it, which is the
+            // openGL is filled only by button_checkOpenGL_Click, so this must run after it, which is the
             // order doCheck keeps. It stays null when the dialog closed first, read as unknown.
             var glver = (summary.openGL ?? "").Split('.');
             int glverMaj = 99;
@@ -335,7 +335,7 @@ namespace Mellero.Tool
             }
         }
 
-        private unsafe void button1_Click(object sender, EventArgs e)
+        private unsafe void button_checkOpenGL_Click(object sender, EventArgs e)
         {
             // Once a dialog result is set, the form is closing and the OpenGL query is skipped.
             // Until the queries have made the summary, doCheck runs this itself when they finish.
@@ -356,10 +356,10 @@ namespace Mellero.Tool
             this.textBox_systemInfo.Text += "\nOpenGL Version : "+this.summary.openGL;
 
             this.kmyInited = true;
-            this.button1.Enabled = false;
+            this.button_checkOpenGL.Enabled = false;
         }
 
-        private void richTextBox1_LinkClicked(object sender, LinkClickedEventArgs e)
+        private void richTextBox_version_LinkClicked(object sender, LinkClickedEventArgs e)
         {
             System.Diagnostics.Process.Start(e.LinkText);
         }
