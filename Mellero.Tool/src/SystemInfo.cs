@@ -224,7 +224,7 @@ namespace Mellero.Tool
                 summary.notEnough = true;
             }
 
-            var ret = "--------------------------------------------------\r\nSummary\r\n--------------------------------------------------\r\n";
+            var ret = TextSeparator + "\r\nSummary\r\n" + TextSeparator + "\r\n";
             ret += "OS : " + summary.os + "\r\n";
             ret += "CPU : " + summary.cpu + "\r\n";
             ret += "RAM : " + summary.ram + "\r\n";
