@@ -299,7 +299,7 @@ namespace Mellero.Tool
                                     // such cards, the last one wins.
                                     if( string.IsNullOrEmpty(result.gpu) || val.IndexOf("Radeon")>=0 || val.IndexOf("GeForce")>=0 )
                                     {
-                                        result.gpu = p.Value.ToString();
+                                        result.gpu = val;
                                     }
                                 }
                             }
